@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ELLEDEX.UI.Core.DragDrop
+{
+    public interface IDragDropObject
+    {
+        GameObject GetDragDropVisualToInstantiate();
+    }
+}
