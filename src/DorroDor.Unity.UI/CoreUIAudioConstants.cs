@@ -1,5 +1,5 @@
 using UnityEngine;
-using MM.Audio;
+using ELLEDEX.Audio;
 
 namespace ELLEDEX.UI.Core
 {

@@ -9,11 +9,11 @@ using UnityEngine.UI;
 using Rewired;
 using WelroRix.Unity;
 using WelroRix.Singletons;
-using MM.InputUtils;
-using MM.GameState;
+using ELLEDEX.InputUtils;
+using ELLEDEX.GameState;
 using ELLEDEX.UI.Core.CustomControls;
-using MM.SceneManagement;
-using MM.SaveLoad;
+using ELLEDEX.SceneManagement;
+using ELLEDEX.SaveLoad;
 
 namespace ELLEDEX.UI.Core
 {

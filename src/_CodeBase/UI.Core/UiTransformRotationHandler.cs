@@ -1,5 +1,5 @@
 using UnityEngine;
-using LB_Utility.Singletons;
+using WelroRix.Singletons;
 using Rewired;
 
 namespace ELLEDEX.UI.Core

@@ -1,5 +1,5 @@
 using ELLEDEX.Audio;
-using LB_Utility.Unity;
+using WelroRix.Unity;
 using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,4 @@
-using LB_Utility.Unity.Extensions;
+using WelroRix.Unity.Extensions;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,10 +1,9 @@
-using LB_Utility.Singletons;
-using LB_Utility.Unity;
+using WelroRix.Singletons;
+using WelroRix.Unity;
 
 using System;
 using ELLEDEX.InputUtils;
 using Rewired.Components;
-using Rewired.UI;
 using Rewired.Utils.Classes.Data;
 using UnityEngine;
 using UnityEngine.UI;

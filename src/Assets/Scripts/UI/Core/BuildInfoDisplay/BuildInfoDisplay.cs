@@ -1,4 +1,4 @@
-using LB_Utility.Unity;
+using WelroRix.Unity;
 using ELLEDEX.Platforms;
 using TMPro;
 using UnityEngine;

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using LB_Utility.Singletons;
+using WelroRix.Singletons;
 using ELLEDEX.InputUtils;
 using ELLEDEX.UI.Core.Tooltips;
 using Rewired;

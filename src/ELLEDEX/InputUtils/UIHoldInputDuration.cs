@@ -1,0 +1,8 @@
+namespace ELLEDEX.InputUtils
+{
+    public enum UIHoldInputDuration
+    {
+        SHORT,
+        LONG
+    }
+}

@@ -1,0 +1,7 @@
+namespace WelroRix.Unity
+{
+    public enum LogPrefix
+    {
+        UI
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using ELLEDEX.Example;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ELLEDEX.UI.Core.Tests
+{
+    /// <summary>Each test starts from an empty world, with a persistent data folder of its own.</summary>
+    public abstract class SceneTest : IDisposable
+    {
+        protected const float c_fFrame = 1f / 60f;
+
+        protected SceneTest()
+        {
+            Engine.Reset();
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "ELLEDEX_Tests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "GenerationData"));
+        }
+
+        public virtual void Dispose()
+        {
+            Engine.Reset();
+            Directory.Delete(Application.persistentDataPath, true);
+        }
+
+        protected static Player Player0 => ReInput.players.GetPlayer(0);
+
+        /// <summary>The example's scene, after its first frame (the managers are initialized then).</summary>
+        protected static ExampleScene StartScene()
+        {
+            ExampleScene scene = ExampleScene.Build();
+            Step();
+            return scene;
+        }
+
+        protected static void Step(int _iFrames = 1, float _fDeltaTime = c_fFrame)
+        {
+            for (int i = 0; i < _iFrames; i++)
+            {
+                Engine.Step(_fDeltaTime);
+            }
+        }
+
+        /// <summary>Holds the action for one frame, then releases it in the next.</summary>
+        protected static void Tap(int _iAction, ControllerType _eController = ControllerType.Keyboard)
+        {
+            Hold(_iAction, true, _eController);
+            Hold(_iAction, false, _eController);
+        }
+
+        protected static void Hold(int _iAction, bool _bHeld, ControllerType _eController = ControllerType.Keyboard, int _iFrames = 1)
+        {
+            Player0.SetButton(_iAction, _bHeld, _eController);
+            Step(_iFrames);
+        }
+    }
+}
