@@ -1,8 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
+using ELLEDEX.Audio;
 using ELLEDEX.Example;
 using Rewired;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -36,6 +40,21 @@ namespace ELLEDEX.UI.Core.Tests
             Step();
             return scene;
         }
+
+        /// <summary>Makes player 0 the UI player: a player mouse dependency, then input from the given controller.</summary>
+        protected static void StartUIPlayer(ExampleScene _scene, ControllerType _eController = ControllerType.Keyboard)
+        {
+            _scene.uiManager.AddPlayerMouseDependency(_scene.uiManager);
+            Tap(RewiredConsts.Actions.UIVertical, _eController);
+        }
+
+        protected static bool bPlaying(AudioClipData _sfx) => Engine.GameObjects
+            .Select(_go => _go.GetComponent<AudioSource>())
+            .Any(_source => _source != null && _source.isPlaying && _source.clip == _sfx.Clip);
+
+        protected static void PointerEnter(Selectable _selectable) => _selectable.OnPointerEnter(new PointerEventData(EventSystem.current));
+
+        protected static void PointerExit(Selectable _selectable) => _selectable.OnPointerExit(new PointerEventData(EventSystem.current));
 
         protected static void Step(int _iFrames = 1, float _fDeltaTime = c_fFrame)
         {

@@ -1,6 +1,7 @@
 using ELLEDEX.Example;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -26,6 +27,44 @@ namespace ELLEDEX.UI.Core.Tests
 
             scene.howToPlay.OnContinueButtonClicked();
             Assert.False(scene.howToPlay.GetComponent<Canvas>().enabled);
+        }
+
+        [Fact]
+        public void Screen_ShowTurnsItAndThePlayerMouseOn_HideAndCancelTurnThemOff()
+        {
+            ExampleScene scene = StartScene();
+            UIScreenBase screen = scene.howToPlay;
+            CanvasGroup pointerGroup = scene.playerMousePointer.GetComponent<CanvasGroup>();
+            int iHidden = 0;
+            screen.OnHide += () => iHidden++;
+
+            screen.Show();
+            Assert.True(screen.GetComponent<Canvas>().enabled);
+            Assert.True(screen.GetComponent<CanvasGroup>().interactable);
+            Assert.True(screen.GetComponent<GraphicRaycaster>().enabled);
+            Assert.Equal(1f, pointerGroup.alpha);
+            Assert.False(scene.playerMouse.enabled);
+
+            Step();
+            Assert.True(scene.playerMouse.enabled);
+            Assert.True(EventSystem.current.enabled);
+            Assert.Equal(new Vector2(960f, 540f), scene.playerMouse.screenPosition);
+
+            screen.Hide();
+            Step();
+            Assert.False(screen.GetComponent<Canvas>().enabled);
+            Assert.False(screen.GetComponent<CanvasGroup>().interactable);
+            Assert.False(screen.GetComponent<GraphicRaycaster>().enabled);
+            Assert.Equal(0f, pointerGroup.alpha);
+            Assert.False(scene.playerMouse.enabled);
+            Assert.Equal(1, iHidden);
+
+            screen.Show();
+            Step();
+            Tap(RewiredConsts.Actions.UICancel);
+            Assert.False(screen.bVisible);
+            Assert.True(bPlaying(CoreUIAudioConstants.SfxMenuBack));
+            Assert.Equal(2, iHidden);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Rewired.Components
 {
     using Rewired.Utils.Classes.Data;
 
-    public class PlayerMouse : Behaviour
+    public class PlayerMouse : MonoBehaviour
     {
         private ScreenRect m_movementArea = new ScreenRect(0f, 0f, 1f, 1f);
         private Vector2 m_v2ScreenPosition;

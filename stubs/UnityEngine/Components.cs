@@ -35,9 +35,9 @@ namespace UnityEngine
                     return;
                 }
                 m_bInteractable = value;
-                foreach (Component component in GetComponentsInChildren<Component>(false))
+                foreach (Component component in GetComponentsInChildren<Component>(true))
                 {
-                    if (component.m_bEnabledState)
+                    if (component.m_bAwoken)
                     {
                         Engine.SendMessage(component, "OnCanvasGroupChanged");
                     }
