@@ -60,7 +60,7 @@ namespace ELLEDEX.UI.Core
                 return;
             }
 
-            m_rectTransform.anchoredPosition = fGetMultiplier() * (m_v2StartPosition - _v2ScreenPosition);
+            m_rectTransform.anchoredPosition = m_v2StartPosition - fGetMultiplier() * _v2ScreenPosition;
         }
 
         private float fGetMultiplier()

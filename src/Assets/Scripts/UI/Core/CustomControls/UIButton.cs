@@ -258,11 +258,13 @@ namespace ELLEDEX.UI.Core.CustomControls
         public void SetTooltip(string _strTooltip)
         {
             m_strTooltip = _strTooltip;
+            if (ButtonTooltipDisplay.ActiveTooltipProvider == this)
+                ButtonTooltipDisplay.OnTooltipChangedOnActiveTooltipProvider?.Invoke(this);
         }
 
         private void OnLocalizedTooltipStringChanged(string _strValue)
         {
-            m_strTooltip = _strValue;
+            SetTooltip(_strValue);
         }
 
 
