@@ -81,7 +81,8 @@ namespace ELLEDEX.Example
             AspectRatioMatchSettings_SO aspectRatioSettings = ScriptableObject.CreateInstance<AspectRatioMatchSettings_SO>();
             Engine.SetField(aspectRatioSettings, "m_arData", new[]
             {
-                new AspectRatioWidthHeightMatchPair { m_fAspectRatio = 1.33f, m_fMatch = 0f },
+                new AspectRatioWidthHeightMatchPair { m_fAspectRatio = 1.33f, m_fMatch = 0.25f },
+                new AspectRatioWidthHeightMatchPair { m_fAspectRatio = 1.6f, m_fMatch = 0.5f },
                 new AspectRatioWidthHeightMatchPair { m_fAspectRatio = 1.77f, m_fMatch = 1f }
             });
 

@@ -6,6 +6,8 @@ using ELLEDEX.Example;
 using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Localization;
+using UnityEngine.Localization.Settings;
 using UnityEngine.UI;
 using Xunit;
 
@@ -46,6 +48,27 @@ namespace ELLEDEX.UI.Core.Tests
         {
             _scene.uiManager.AddPlayerMouseDependency(_scene.uiManager);
             Tap(RewiredConsts.Actions.UIVertical, _eController);
+        }
+
+        /// <summary>A component on a new child, set up before it wakes.</summary>
+        protected static T Create<T>(Transform _parent, params (string strField, object value)[] _arFields) where T : Component
+        {
+            GameObject go = ExampleScene.Create(typeof(T).Name, _parent);
+            go.SetActive(false);
+            T component = go.AddComponent<T>();
+            foreach ((string strField, object value) in _arFields)
+            {
+                Engine.SetField(component, strField, value);
+            }
+            go.SetActive(true);
+            return component;
+        }
+
+        protected static LocalizedString Localized(string _strEntry, string _strEnglish, string _strGerman)
+        {
+            LocalizationSettings.AddString("en", "UI", _strEntry, _strEnglish);
+            LocalizationSettings.AddString("de", "UI", _strEntry, _strGerman);
+            return new LocalizedString("UI", _strEntry);
         }
 
         protected static bool bPlaying(AudioClipData _sfx) => Engine.GameObjects

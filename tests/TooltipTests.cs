@@ -13,27 +13,6 @@ namespace ELLEDEX.UI.Core.Tests
 {
     public class TooltipTests : SceneTest
     {
-        /// <summary>A component on a new child, set up before it wakes.</summary>
-        private static T Create<T>(Transform _parent, params (string strField, object value)[] _arFields) where T : Component
-        {
-            GameObject go = ExampleScene.Create(typeof(T).Name, _parent);
-            go.SetActive(false);
-            T component = go.AddComponent<T>();
-            foreach ((string strField, object value) in _arFields)
-            {
-                Engine.SetField(component, strField, value);
-            }
-            go.SetActive(true);
-            return component;
-        }
-
-        private static LocalizedString Localized(string _strEntry, string _strEnglish, string _strGerman)
-        {
-            LocalizationSettings.AddString("en", "UI", _strEntry, _strEnglish);
-            LocalizationSettings.AddString("de", "UI", _strEntry, _strGerman);
-            return new LocalizedString("UI", _strEntry);
-        }
-
         [Fact]
         public void TooltipDisplay_ShowsTheHoveredButtonsTooltipBesideThePointer_AndItsChanges()
         {

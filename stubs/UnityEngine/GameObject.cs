@@ -45,7 +45,6 @@ namespace UnityEngine
         internal Component AddComponentSilently(Type _type, bool _bInitializeFields)
         {
             Component component = (Component)Activator.CreateInstance(_type, true);
-            component.name = name;
             component.gameObject = this;
             if (_bInitializeFields)
             {
@@ -110,6 +109,11 @@ namespace UnityEngine
 
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
+        public override string name
+        {
+            get => gameObject.name;
+            set => gameObject.name = value;
+        }
         public string tag => gameObject.tag;
 
         internal virtual bool bEnabledSelf => true;

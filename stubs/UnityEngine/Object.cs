@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name { get; set; }
+        public virtual string name { get; set; }
 
         internal bool m_bDestroyed;
 

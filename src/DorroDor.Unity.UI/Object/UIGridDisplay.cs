@@ -64,7 +64,7 @@ namespace ELLEDEX.UI.Core
 		public void LoadItems(IEnumerable<TItemData> _liItems, ItemValidationFunction _itemValidationFunction)
 		{
 			m_itemValidationFunction = _itemValidationFunction;
-			m_liItems = _liItems;
+			m_liItems = _liItems.Where(_item => _item != null && (_itemValidationFunction == null || _itemValidationFunction(_item))).ToList();
 
 			CalculatePagesWithValidator();
 			UpdatePageToggles();
