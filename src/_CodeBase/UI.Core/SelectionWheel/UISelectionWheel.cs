@@ -105,9 +105,9 @@ namespace ELLEDEX.UI.Core.SelectionWheel
             if (!bActive)
                 bActive = true;
             
-            SetSelectedWheelElement(0);
-            
             gameObject.SetActive(true);
+            
+            SetSelectedWheelElement(0);
         }
 
         public void Hide(bool _bCanceled)
