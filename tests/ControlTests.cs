@@ -154,8 +154,8 @@ namespace ELLEDEX.UI.Core.Tests
 
 		private class Spawners : MonoBehaviour
 		{
-			public ArrayUiElementSpawner<Image> m_array;
-			public ListUiElementSpawner<Image> m_list;
+			public ArrayUiElementSpawner<Image> m_array = null;
+			public ListUiElementSpawner<Image> m_list = null;
 		}
 
 		[Fact]

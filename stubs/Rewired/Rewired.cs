@@ -10,8 +10,7 @@ namespace Rewired
     {
         Keyboard,
         Mouse,
-        Joystick,
-        Custom
+        Joystick
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -34,16 +33,6 @@ namespace Rewired
 
             public IList<Player> GetPlayers() => m_liPlayers.AsReadOnly();
 
-            /// <summary>How many players the game's input configuration has.</summary>
-            public void SetPlayerCount(int _iCount)
-            {
-                m_liPlayers.Clear();
-                for (int i = 0; i < _iCount; i++)
-                {
-                    m_liPlayers.Add(new Player(i));
-                }
-            }
-
             internal void Tick()
             {
                 foreach (Player player in m_liPlayers)
@@ -52,7 +41,11 @@ namespace Rewired
                 }
             }
 
-            internal void Reset() => SetPlayerCount(1);
+            internal void Reset()
+            {
+                m_liPlayers.Clear();
+                m_liPlayers.Add(new Player(0));
+            }
         }
     }
 

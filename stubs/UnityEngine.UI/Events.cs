@@ -16,7 +16,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> m_liListeners = new List<UnityAction>();
 
         public void AddListener(UnityAction _call) => m_liListeners.Add(_call);
-        public void RemoveListener(UnityAction _call) => m_liListeners.Remove(_call);
         public void RemoveAllListeners() => m_liListeners.Clear();
 
         public void Invoke()
@@ -33,7 +32,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> m_liListeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> _call) => m_liListeners.Add(_call);
-        public void RemoveListener(UnityAction<T0> _call) => m_liListeners.Remove(_call);
 
         public void Invoke(T0 _arg0)
         {

@@ -23,7 +23,6 @@ namespace UnityEngine
     [Flags]
     public enum DrivenTransformProperties
     {
-        None = 0,
         AnchoredPosition = 1,
         Anchors = 2,
         SizeDelta = 4
@@ -49,11 +48,7 @@ namespace UnityEngine.UI
 
         public RectOffset padding => m_Padding;
 
-        public TextAnchor childAlignment
-        {
-            get => m_ChildAlignment;
-            set => m_ChildAlignment = value;
-        }
+        public TextAnchor childAlignment => m_ChildAlignment;
 
         protected RectTransform rectTransform => (RectTransform)transform;
 

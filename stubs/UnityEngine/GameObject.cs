@@ -14,7 +14,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public bool activeSelf => m_bActiveSelf;
         public bool activeInHierarchy => !m_bDestroyed && m_bActiveSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public GameObject gameObject => this;
 
         public GameObject(string _name, params Type[] _arComponents)
         {
@@ -114,7 +113,6 @@ namespace UnityEngine
             get => gameObject.name;
             set => gameObject.name = value;
         }
-        public string tag => gameObject.tag;
 
         internal virtual bool bEnabledSelf => true;
 

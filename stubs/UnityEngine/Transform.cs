@@ -33,7 +33,7 @@ namespace UnityEngine
 
         public Transform GetChild(int _iIndex) => m_liChildren[_iIndex];
 
-        public void Rotate(Vector3 _v3EulerAngles, Space _eSpace = Space.Self) =>
+        public void Rotate(Vector3 _v3EulerAngles, Space _eSpace) =>
             m_rotation = _eSpace == Space.Self ? m_rotation * Quaternion.Euler(_v3EulerAngles) : Quaternion.Euler(_v3EulerAngles) * m_rotation;
 
         public void SetParent(Transform _parent, bool _bWorldPositionStays = true)

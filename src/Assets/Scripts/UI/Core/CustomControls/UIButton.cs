@@ -258,7 +258,7 @@ namespace ELLEDEX.UI.Core.CustomControls
         public void SetTooltip(string _strTooltip)
         {
             m_strTooltip = _strTooltip;
-            if (ButtonTooltipDisplay.ActiveTooltipProvider == this)
+            if (ReferenceEquals(ButtonTooltipDisplay.ActiveTooltipProvider, this))
                 ButtonTooltipDisplay.OnTooltipChangedOnActiveTooltipProvider?.Invoke(this);
         }
 
