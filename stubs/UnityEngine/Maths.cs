@@ -50,7 +50,6 @@ namespace UnityEngine
 
         public static Vector2 operator +(Vector2 _a, Vector2 _b) => new Vector2(_a.x + _b.x, _a.y + _b.y);
         public static Vector2 operator -(Vector2 _a, Vector2 _b) => new Vector2(_a.x - _b.x, _a.y - _b.y);
-        public static Vector2 operator -(Vector2 _a) => new Vector2(-_a.x, -_a.y);
         public static Vector2 operator *(Vector2 _a, float _f) => new Vector2(_a.x * _f, _a.y * _f);
         public static Vector2 operator *(float _f, Vector2 _a) => _a * _f;
         public static Vector2 operator /(Vector2 _a, float _f) => new Vector2(_a.x / _f, _a.y / _f);
