@@ -48,7 +48,9 @@ namespace ELLEDEX.UI.Core.Tests
 		{
 			Image first = ExampleScene.Create("First", null).AddComponent<Image>();
 			Image second = ExampleScene.Create("Second", null).AddComponent<Image>();
-			MultiGraphicToggle toggle = Create<MultiGraphicToggle>(null, ("m_arGraphics", new Graphic[] { first, null, second }));
+			ToggleGroup group = ExampleScene.Create("Group", null).AddComponent<ToggleGroup>();
+			MultiGraphicToggle toggle = Create<MultiGraphicToggle>(null, ("m_arGraphics", new Graphic[] { first, null, second }), ("m_group", group));
+			Assert.Equal(0f, first.canvasRenderer.GetAlpha());
 
 			toggle.toggleTransition = Toggle.ToggleTransition.None;
 			toggle.isOn = true;
@@ -61,6 +63,8 @@ namespace ELLEDEX.UI.Core.Tests
 			Step(4);
 			Assert.Equal(1f, first.canvasRenderer.GetAlpha());
 			Assert.Equal(1f, second.canvasRenderer.GetAlpha());
+			Toggle other = Create<Toggle>(null, ("m_group", group), ("m_bIsOn", true));
+			Assert.Same(other, group.ActiveToggles().Single());
 		}
 
 		[Fact]
@@ -148,6 +152,9 @@ namespace ELLEDEX.UI.Core.Tests
 			Assert.Equal("ABCD", Shown());
 			grid.ChangeGridPage(1);
 			Assert.Equal("E", Shown());
+			grid.LoadItems(new[] { "A", null, "B", "C", "D", "E" });
+			grid.ChangeGridPage(1);
+			Assert.Equal("E", Shown());
 			grid.LoadItems(new[] { "A", "B" });
 			Assert.False(group.gameObject.activeSelf);
 		}
@@ -190,6 +197,8 @@ namespace ELLEDEX.UI.Core.Tests
 			Image third = spawners.m_list.GetElementAt(2);
 			Assert.Same(third, spawners.m_list.liElements[2]);
 			Assert.Equal(new[] { 0, 1, 2 }, liSpawned);
+			Assert.Equal(4, parent.childCount);
+			Assert.Null(spawners.m_list.GetElementAt(9, false));
 			Assert.Equal(4, parent.childCount);
 		}
 

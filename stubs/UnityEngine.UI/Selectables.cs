@@ -125,6 +125,18 @@ namespace UnityEngine.UI
 
         public void SetIsOnWithoutNotify(bool _bIsOn) => Set(_bIsOn, false);
 
+        /// <summary>Joins the group set in the scene, keeping it to one toggle on, and shows the state at once.</summary>
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            group = m_group;
+            if (m_bIsOn && m_group != null)
+            {
+                m_group.TurnOthersOff(this, true);
+            }
+            PlayEffect(true);
+        }
+
         private void Set(bool _bIsOn, bool _bSendCallback)
         {
             if (m_bIsOn == _bIsOn)

@@ -53,7 +53,7 @@ namespace ELLEDEX.UI.Core
 		public void LoadItems(IEnumerable<TItemData> _liItems)
 		{
 			m_itemValidationFunction = null;
-			m_liItems = _liItems;
+			m_liItems = _liItems.Where(_item => _item != null).ToList();
 			m_iItemCount = m_liItems.Count();
 			m_iGridPages = Mathf.CeilToInt((float)m_iItemCount / (float)m_liGridItems.Count);
 

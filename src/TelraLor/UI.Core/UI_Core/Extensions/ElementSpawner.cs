@@ -92,7 +92,7 @@ namespace ELLEDEX.UI.Core
                 return m_liElements[_iIndex];
             }
             
-            return SpawnElement(_iIndex);
+            return _bSpawnNewIfNotFound ? SpawnElement(_iIndex) : null;
         }
 
         private void DestroyAllElements()
