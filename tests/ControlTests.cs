@@ -79,6 +79,9 @@ namespace ELLEDEX.UI.Core.Tests
 			LayoutRebuilder.ForceRebuildLayoutImmediate(rtGrid);
 			Assert.Equal(new[] { 100f, 200f, 300f, 150f, 250f }, arCells.Select(_rt => _rt.anchoredPosition.x));
 			Assert.Equal(new[] { -50f, -50f, -50f, -150f, -150f }, arCells.Select(_rt => _rt.anchoredPosition.y));
+			Engine.SetField(grid, "m_StartCorner", GridLayoutGroup.Corner.UpperRight);
+			LayoutRebuilder.ForceRebuildLayoutImmediate(rtGrid);
+			Assert.Equal(new[] { 300f, 200f, 100f, 250f, 150f }, arCells.Select(_rt => _rt.anchoredPosition.x));
 		}
 
 		[Fact]

@@ -93,6 +93,11 @@ namespace ELLEDEX.UI.Core.Tests
 			b.OnPointerDown(left);
 			Step(16);
 			Assert.Equal(new[] { "start A", "complete A on B", "start B", "cancel B", "start B", "cancel B" }, liEvents);
+			Object.Destroy(goAnchor);
+			DragDropHandler.StartUiInputHandling(environment, 0.25f);
+			b.OnPointerDown(left);
+			Step(16);
+			Assert.DoesNotContain(Engine.GameObjects, _go => _go.name == "Visual(Clone)");
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using ELLEDEX.Example;
+using ELLEDEX.GameState;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -65,6 +66,18 @@ namespace ELLEDEX.UI.Core.Tests
 			Assert.False(screen.bVisible);
 			Assert.True(bPlaying(CoreUIAudioConstants.SfxMenuBack));
 			Assert.Equal(2, iHidden);
+
+			screen.Show();
+			UIScreenBase other = Object.Instantiate(screen);
+			other.Show();
+			other.Hide();
+			Assert.True(GameStateManager.bAnyUIActive);
+			other.Show();
+			Step();
+			Object.Destroy(other.gameObject);
+			Tap(RewiredConsts.Actions.UICancel);
+			Assert.False(screen.bVisible);
+			Assert.False(GameStateManager.bAnyUIActive);
 		}
 	}
 }

@@ -67,14 +67,17 @@ namespace ELLEDEX.UI.Core.Tests
 		public void ExternalHoldInput_UpdatesThenCompletes_CancelsOnReleaseOrValidator()
 		{
 			ExampleScene scene = StartScene();
-			StartUIPlayer(scene);
 			List<float> liProgress = new List<float>();
 			int iCompleted = 0;
 			int iCanceled = 0;
 			bool bValid = true;
 			void StartHold() => scene.uiManager.StartExternalHoldInput(Actions.UISubmit, new UIHoldInputData(),
 				liProgress.Add, () => iCompleted++, () => iCanceled++, () => bValid);
+			StartHold();
+			Step();
+			Assert.Equal(1, iCanceled);
 
+			StartUIPlayer(scene);
 			StartHold();
 			scene.uiManager.StartExternalHoldInput(Actions.UISubmit, new UIHoldInputData(), null, () => iCompleted += 10);
 			Hold(Actions.UISubmit, true, _iFrames: 20);
@@ -88,13 +91,13 @@ namespace ELLEDEX.UI.Core.Tests
 
 			StartHold();
 			Hold(Actions.UISubmit, false);
-			Assert.Equal(1, iCanceled);
+			Assert.Equal(2, iCanceled);
 
 			StartHold();
 			Hold(Actions.UISubmit, true);
 			bValid = false;
 			Step();
-			Assert.Equal(2, iCanceled);
+			Assert.Equal(3, iCanceled);
 			Assert.Equal(1, iCompleted);
 		}
 

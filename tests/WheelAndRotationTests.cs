@@ -77,7 +77,8 @@ namespace ELLEDEX.UI.Core.Tests
 			Transform target = new GameObject("Target").transform;
 			target.rotation = Quaternion.Euler(0f, 30f, 0f);
 			UiTransformRotationHandler handler = Create<UiTransformRotationHandler>(null,
-				("m_iDragInputAction", Actions.UISubmit), ("m_iRotateInputAxisAction", Actions.UIHorizontal));
+				("m_iDragInputAction", Actions.UISubmit), ("m_iRotateInputAxisAction", Actions.UIHorizontal),
+				("m_bUseMouseDragInput", true), ("m_bUseAxisInput", true));
 			handler.SetTarget(target);
 			handler.EnableInputs();
 			void MoveMouse(float _fX)
@@ -105,6 +106,14 @@ namespace ELLEDEX.UI.Core.Tests
 			MoveMouse(700f);
 			Hold(Actions.UISubmit, false);
 			PointerExit(scene.continueButton);
+			Engine.SetField(handler, "m_bUseMouseDragInput", false);
+			Engine.SetField(handler, "m_bUseAxisInput", false);
+			Hold(Actions.UISubmit, true);
+			MoveMouse(800f);
+			Player0.SetAxis(Actions.UIHorizontal, 1f);
+			Step();
+			Hold(Actions.UISubmit, false);
+			Assert.Equal(30f, target.rotation.eulerAngles.y, 3);
 			handler.DisableInputs();
 			Player0.SetAxis(Actions.UIHorizontal, 1f);
 			Step();

@@ -91,7 +91,7 @@ namespace UnityEngine
         }
 
         private static bool bIsSerializableClass(Type _type) =>
-            _type.IsClass && _type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(_type) && !typeof(Delegate).IsAssignableFrom(_type);
+            _type.IsClass && _type != typeof(string) && _type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(_type) && !typeof(Delegate).IsAssignableFrom(_type);
 
         private static bool bIsList(Type _type) => _type.IsGenericType && _type.GetGenericTypeDefinition() == typeof(List<>);
 

@@ -47,10 +47,10 @@ namespace ELLEDEX.UI.Core
             if (m_tTarget == null)
                 return false;
 
-            if (bHandleMouseDragInput())
+            if (m_bUseMouseDragInput && bHandleMouseDragInput())
                 return true;
 
-            if (bHandleAxisInput())
+            if (m_bUseAxisInput && bHandleAxisInput())
                 return true;
 
             return false;

@@ -207,7 +207,7 @@ namespace ELLEDEX.UI.Core
         private static void OnStartButtonHold()
         {
             s_buttonHoldSfx = UIAudio.PlayLoop(CoreUIAudioConstants.SfxButtonHold);
-            s_holdRumbleRuntimeData =
+            s_holdRumbleRuntimeData = s_reUiPlayer == null ? null :
                 ControllerRumble.Instance.StartControllerRumble(
                     s_reUiPlayer.id,
                     MonoBehaviourSingleton<RewiredControllerManager>.Instance.RumbleConstants.OnHoldInputRumble);

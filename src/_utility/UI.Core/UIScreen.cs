@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using WelroRix.Singletons;
 using ELLEDEX.GameState;
 using UnityEngine;
@@ -23,6 +24,7 @@ namespace ELLEDEX.UI.Core
         public bool bVisible { get; private set; }
 
         public static bool s_bAnyUiActive { get; private set; }
+        private static readonly HashSet<UIScreenBase> s_hashVisibleScreens = new HashSet<UIScreenBase>();
 
         private bool m_bVisualStateSetOnce;
 
@@ -50,10 +52,11 @@ namespace ELLEDEX.UI.Core
         protected virtual void OnDestroy()
         {
             OnHide = null;
+            s_hashVisibleScreens.Remove(this);
             if (MonoBehaviourSingleton<UIManager>.Instance != null)
             {
                 TryRemovePlayerMouseDependency();
-                if (m_bAlwaysListenForInput)
+                if (m_bAlwaysListenForInput || m_bHideOnCancel)
                 {
                     MonoBehaviourSingleton<UIManager>.Instance.RemoveActiveInputReceiver(this);
                 }
@@ -83,6 +86,7 @@ namespace ELLEDEX.UI.Core
                 return;
             }
             
+            s_hashVisibleScreens.Add(this);
             s_bAnyUiActive = true;
             GameStateManager.SetIsAnyUIActive(s_bAnyUiActive);
             
@@ -126,7 +130,8 @@ namespace ELLEDEX.UI.Core
                 return;
             }
 
-            s_bAnyUiActive = false;
+            s_hashVisibleScreens.Remove(this);
+            s_bAnyUiActive = s_hashVisibleScreens.Count > 0;
             GameStateManager.SetIsAnyUIActive(s_bAnyUiActive);
             
             if (m_bHideOnCancel && !m_bAlwaysListenForInput)

@@ -16,6 +16,13 @@ namespace ELLEDEX.UI.Core
 			DragDropHandler.OnDragDropCompleted += OnDragDropStopped;
 		}
 
+		private void OnDestroy()
+		{
+			DragDropHandler.OnDragDropStarted -= OnDragDropStarted;
+			DragDropHandler.OnDragDropCanceled -= OnDragDropStopped;
+			DragDropHandler.OnDragDropCompleted -= OnDragDropStopped;
+		}
+
 		private void LateUpdate()
 		{
 			m_rectTransform.anchoredPosition = m_rtFollowTarget.anchoredPosition;

@@ -151,9 +151,9 @@ namespace ELLEDEX.UI.Core.CustomControls
                 }
 
                 if (cornerX == 1)
-                    positionX = actualCellCountX - 1 - positionX;
+                    positionX = (inLastRow ? topRowCellCountX : actualCellCountX) - 1 - positionX;
                 if (cornerY == 1)
-                    positionY = actualCellCountY - 1 - positionY;
+                    positionY = (inLastRow ? topRowCellCountY : actualCellCountY) - 1 - positionY;
 
                 SetChildAlongAxis(rectChildren[i], 0, offset.x + (cellSize[0] + spacing[0]) * positionX, cellSize[0]);
                 SetChildAlongAxis(rectChildren[i], 1, offset.y + (cellSize[1] + spacing[1]) * positionY, cellSize[1]);
