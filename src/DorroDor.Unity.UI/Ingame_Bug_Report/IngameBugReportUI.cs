@@ -226,7 +226,7 @@ namespace ELLEDEX.UI.Core
 
 		private static void SelectZipFileInExplorer(string zipFile)
 		{
-			var process = System.Diagnostics.Process.Start("explorer.exe", $"/select, {zipFile}");
+			using var process = System.Diagnostics.Process.Start("explorer.exe", $"/select, \"{zipFile}\"");
 			ShowWindow(process.Handle, 9);
 		}
 

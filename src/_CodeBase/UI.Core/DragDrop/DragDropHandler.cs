@@ -64,6 +64,8 @@ namespace ELLEDEX.UI.Core.DragDrop
                 CancelDragDrop(false);
             
             UIManager.Instance.RemoveActiveInputReceiver(s_instance);
+            bDragDropActive = false;
+            s_bDragDropStopped = false;
             
             s_dragDropEnvironment = null;
         }

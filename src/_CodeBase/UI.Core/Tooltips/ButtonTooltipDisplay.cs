@@ -32,7 +32,7 @@ namespace ELLEDEX.UI.Core.Tooltips
             Selectable.OnPointerEnteredSelectable -= OnPointerEnteredSelectable;
             Selectable.OnPointerExitedSelectable -= OnPointerExitedSelectable;
 
-            OnTooltipChangedOnActiveTooltipProvider = null;
+            OnTooltipChangedOnActiveTooltipProvider -= UpdateTooltipText;
         }
 
         private void LateUpdate()

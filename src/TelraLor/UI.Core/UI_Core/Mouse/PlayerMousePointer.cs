@@ -48,6 +48,18 @@ namespace ELLEDEX.UI.Core
             {
                 Instance = null;
             }
+
+            if (UIManager.Instance != null)
+            {
+                UIManager.Instance.OnUIPlayerJoystickInputChanged -= OnUIPlayerJoystickInputChanged;
+                UIManager.Instance.OnIsPointerOverUISelectableChanged -= OnIsPointerOverUISelectableChanged;
+            }
+
+            if (m_playerMouse != null)
+            {
+                m_playerMouse.EnabledStateChangedEvent -= OnPlayerMouseEnabledStateChanged;
+                m_playerMouse.ScreenPositionChangedEvent -= OnPlayerMouseScreenPositionChanged;
+            }
         }
 
         private void Awake()

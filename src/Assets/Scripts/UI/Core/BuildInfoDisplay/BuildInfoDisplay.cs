@@ -26,6 +26,11 @@ namespace ELLEDEX.UI.Core.BuildInfoDisplay
             }
         }
 
+        private void OnDestroy()
+        {
+            IngameBugReportUI.OnVisualStateChanged -= OnBugReportUiVisualStateChanged;
+        }
+
         private void OnBugReportUiVisualStateChanged(bool _bVisible)
         {
             SetVisible(_bVisible);

@@ -33,6 +33,13 @@ namespace ELLEDEX.UI.Core
             m_canvasGroup.alpha = 0f;
         }
 
+        private void OnDestroy()
+        {
+            LoadingScreen.OnFadeStarted -= OnFadeStarted;
+            LoadingScreen.OnFadeUpdate -= OnFadeUpdate;
+            LoadingScreen.OnFadeFinished -= OnFadeFinished;
+        }
+
         private void Update()
         {
             if (m_bFadeStarted)
