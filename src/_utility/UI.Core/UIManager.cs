@@ -172,14 +172,14 @@ namespace ELLEDEX.UI.Core
 
         private void OnJoystickInputChangedUiPlayer(bool _bJoystickInput, bool _bForceUpdate = false)
         {
-            bool b = !_bJoystickInput;
-            if (b == PlayerMouse.useHardwarePointerPosition && !_bForceUpdate)
+            bool bUseHardwarePointer = !_bJoystickInput;
+            if (bUseHardwarePointer == PlayerMouse.useHardwarePointerPosition && !_bForceUpdate)
             {
                 return;
             }
             
-            PlayerMouse.useHardwarePointerPosition = b;
-            if (!b)
+            PlayerMouse.useHardwarePointerPosition = bUseHardwarePointer;
+            if (!bUseHardwarePointer)
             {
                 SetPlayerMouseToStartPos();
             }
@@ -320,9 +320,9 @@ namespace ELLEDEX.UI.Core
                     OnJoystickInputChangedUiPlayer(MonoBehaviourSingleton<RewiredControllerManager>.Instance.bJoystickInput(s_reUiPlayer.id));
 
                     //need to change the values of the event system twice for the ui to refresh
-                    bool b = m_eventSystem.enabled;
+                    bool bEventSystemEnabled = m_eventSystem.enabled;
                     m_eventSystem.enabled = false;
-                    if (b)
+                    if (bEventSystemEnabled)
                     {
                         m_eventSystem.enabled = true;
                     }

@@ -24,7 +24,7 @@ namespace ELLEDEX.UI.Core
 		[SerializeField] private UIButton m_reportBugButton = default;
 		[SerializeField] private CanvasGroup m_canvasGroupTooltip = default;
 
-		private string strDestopPath => Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+		private string strDesktopPath => Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 		private const string c_strReportWebsite = "https://forms.example/bug-report";
 		private const string c_strScreenshotFolder = "Screenshots";
 		private const int c_iRuntimeLogsLimit = 9;
@@ -151,7 +151,7 @@ namespace ELLEDEX.UI.Core
 
 		private string CreateZipFile(string _strTime)
 		{
-			string strSaveFolder = Path.Join(strDestopPath, $"SpellsSecrets_BugReport_{_strTime}");
+			string strSaveFolder = Path.Join(strDesktopPath, $"SpellsSecrets_BugReport_{_strTime}");
 			string strZipFolderForCompression = Path.Join(strSaveFolder, $"SpellsSecrets_BugReport_{_strTime}");
 			m_strCleanUpPath = strZipFolderForCompression;
 

@@ -95,9 +95,9 @@ namespace ELLEDEX.UI.Core
 
         private void SetPlayerMouseSpeed()
         {
-            float fSpeedMulitplier = Screen.height / 1080f;
-            m_fDefaultSpeed *= fSpeedMulitplier;
-            m_fSpeedOverSelectable *= fSpeedMulitplier;
+            float fSpeedMultiplier = Screen.height / 1080f;
+            m_fDefaultSpeed *= fSpeedMultiplier;
+            m_fSpeedOverSelectable *= fSpeedMultiplier;
         }
 
         private void OnUIPlayerJoystickInputChanged(bool _bJoystickInput)

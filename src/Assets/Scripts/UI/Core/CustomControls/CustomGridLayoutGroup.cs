@@ -119,22 +119,22 @@ namespace ELLEDEX.UI.Core.CustomControls
             Vector2 startOffset = new(GetStartOffset(0, requiredSpace.x), GetStartOffset(1, requiredSpace.y));
 
             // The cell count of the last, possibly incomplete row.
-            int topRowHeight = rectChildCount % cellsPerMainAxis;
-            if (topRowHeight == 0) topRowHeight = cellsPerMainAxis;
-            int topRowCellCountX = startAxis == Axis.Horizontal ? topRowHeight : actualCellCountX;
-            int topRowCellCountY = startAxis == Axis.Vertical ? topRowHeight : actualCellCountY;
+            int lastRowCellCount = rectChildCount % cellsPerMainAxis;
+            if (lastRowCellCount == 0) lastRowCellCount = cellsPerMainAxis;
+            int lastRowCellCountX = startAxis == Axis.Horizontal ? lastRowCellCount : actualCellCountX;
+            int lastRowCellCountY = startAxis == Axis.Vertical ? lastRowCellCount : actualCellCountY;
 
-            Vector2 topRowRequiredSpace = new Vector2(
-                topRowCellCountX * cellSize.x + (topRowCellCountX - 1) * spacingX,
-                topRowCellCountY * cellSize.y + (topRowCellCountY - 1) * spacingY
+            Vector2 lastRowRequiredSpace = new Vector2(
+                lastRowCellCountX * cellSize.x + (lastRowCellCountX - 1) * spacingX,
+                lastRowCellCountY * cellSize.y + (lastRowCellCountY - 1) * spacingY
             );
 
-            Vector2 topRowStartOffset = new(GetStartOffset(0, topRowRequiredSpace.x), GetStartOffset(1, topRowRequiredSpace.y));
+            Vector2 lastRowStartOffset = new(GetStartOffset(0, lastRowRequiredSpace.x), GetStartOffset(1, lastRowRequiredSpace.y));
 
             for (int i = 0; i < rectChildCount; i++)
             {
-                bool inLastRow = i + 1 > rectChildCount - topRowHeight;
-                Vector2 offset = inLastRow ? topRowStartOffset : startOffset;
+                bool inLastRow = i + 1 > rectChildCount - lastRowCellCount;
+                Vector2 offset = inLastRow ? lastRowStartOffset : startOffset;
 
 
                 int positionX;
@@ -151,9 +151,9 @@ namespace ELLEDEX.UI.Core.CustomControls
                 }
 
                 if (cornerX == 1)
-                    positionX = (inLastRow ? topRowCellCountX : actualCellCountX) - 1 - positionX;
+                    positionX = (inLastRow ? lastRowCellCountX : actualCellCountX) - 1 - positionX;
                 if (cornerY == 1)
-                    positionY = (inLastRow ? topRowCellCountY : actualCellCountY) - 1 - positionY;
+                    positionY = (inLastRow ? lastRowCellCountY : actualCellCountY) - 1 - positionY;
 
                 SetChildAlongAxis(rectChildren[i], 0, offset.x + (cellSize[0] + spacing[0]) * positionX, cellSize[0]);
                 SetChildAlongAxis(rectChildren[i], 1, offset.y + (cellSize[1] + spacing[1]) * positionY, cellSize[1]);
