@@ -55,7 +55,7 @@ namespace ELLEDEX.UI.Core
 			m_itemValidationFunction = null;
 			m_liItems = _liItems.Where(_item => _item != null).ToList();
 			m_iItemCount = m_liItems.Count();
-			m_iGridPages = Mathf.CeilToInt((float)m_iItemCount / (float)m_liGridItems.Count);
+			m_iGridPages = Mathf.CeilToInt((float)m_iItemCount / m_liGridItems.Count);
 
 			UpdatePageToggles();
 			SetCurrentGridPage(0, true);
@@ -88,7 +88,7 @@ namespace ELLEDEX.UI.Core
 				m_iItemCount++;
 			}
 
-			m_iGridPages = Mathf.CeilToInt((float)m_iItemCount / (float)m_liGridItems.Count);
+			m_iGridPages = Mathf.CeilToInt((float)m_iItemCount / m_liGridItems.Count);
 		}
 
 		/// <summary>

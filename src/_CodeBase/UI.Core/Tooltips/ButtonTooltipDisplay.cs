@@ -70,9 +70,7 @@ namespace ELLEDEX.UI.Core.Tooltips
 
         private void UpdateTooltipText(ITooltipProvider _ITooltipProvider)
         {
-            var strTooltip = _ITooltipProvider.strGetTooltip();
-            
-            m_text.text = strTooltip;
+            m_text.text = _ITooltipProvider.strGetTooltip();
         }
         
         private void UpdateTooltipText(string _strTooltip)
